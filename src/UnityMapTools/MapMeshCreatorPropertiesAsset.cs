@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace UnityMapTools
+{
+    public class MapMeshCreatorPropertiesAsset : ScriptableObject
+    {
+        [SerializeField] public MapMeshCreatorProperties MapMeshCreatorProperties = new MapMeshCreatorProperties();
+    }
+}
