@@ -1,0 +1,19 @@
+using System;
+
+namespace UnityMapTools
+{
+    /// <summary>
+    /// Marks a string that is set to the entity's property of this key, or of the member's name when no key is
+    /// given.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public class EntityPropertyAttribute : Attribute
+    {
+        public string Key { get; }
+
+        public EntityPropertyAttribute(string key = null)
+        {
+            Key = key;
+        }
+    }
+}
