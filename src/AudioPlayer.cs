@@ -16,13 +16,12 @@ public class AudioPlayer : MonoBehaviour
         Instance = this;
     }
 
-    public AudioSource PlayClip(AudioClip clip, bool loop, string mixerGroup)
+    public void PlayClip(AudioClip clip, bool loop, string mixerGroup)
     {
         AudioSource source = gameObject.AddComponent<AudioSource>();
         source.clip = clip;
         source.loop = loop;
         source.outputAudioMixerGroup = MixerGroups.Find(group => group.name == mixerGroup);
         source.Play();
-        return source;
     }
 }
