@@ -5,7 +5,6 @@ namespace Torii.Util
     /// <summary>
     /// A float kept in an asset, so that several objects can share it; it passes as a float.
     /// </summary>
-    [CreateAssetMenu(menuName = "Variables/Float")]
     public class FloatVariable : ScriptableObject
     {
         public float Value;
