@@ -118,10 +118,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
-    public class MonoBehaviour : Behaviour
-    {
-        internal bool started;
-    }
+    public class MonoBehaviour : Behaviour { }
 
     public class ScriptableObject : Object
     {
@@ -179,14 +176,17 @@ namespace UnityEngine
     /// </summary>
     public static class EngineLoop
     {
+        // Kept here rather than on the behaviour, so that a copy made by Instantiate starts again.
+        private static readonly HashSet<MonoBehaviour> _started = new HashSet<MonoBehaviour>();
+
         // One frame: Start once for each enabled MonoBehaviour that has not started, then Update.
         public static void RunFrame(float deltaTime, params int[] mouseButtonsDown)
         {
             (Time.deltaTime, Input.mouseButtonsDown) = (deltaTime, mouseButtonsDown);
             List<MonoBehaviour> live = GameObject.all.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList();
-            foreach (MonoBehaviour behaviour in live.Where(b => b.enabled && !b.started))
+            foreach (MonoBehaviour behaviour in live.Where(b => b.enabled && !_started.Contains(b)))
             {
-                behaviour.started = true;
+                _started.Add(behaviour);
                 Send(behaviour, "Start");
             }
 
