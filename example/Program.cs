@@ -92,7 +92,7 @@ void printHierarchy(Transform transform, string indent)
     MeshFilter filter = transform.GetComponent<MeshFilter>();
     for (int i = 0; filter != null && i < filter.sharedMesh.subMeshCount; i++)
         Console.WriteLine($"{indent}  submesh {i}: {filter.sharedMesh.GetTriangles(i).Length / 3} triangles, " +
-                          $"material {transform.GetComponent<MeshRenderer>().sharedMaterials[i].name}");
+                          $"material {transform.GetComponent<MeshRenderer>().sharedMaterials[i]?.name ?? "none"}");
     if (filter != null) Console.WriteLine($"{indent}  {filter.sharedMesh.vertices.Length} vertices");
     Lamp lamp = transform.GetComponent<Lamp>();
     if (lamp != null) Console.WriteLine($"{indent}  lamp: off {lamp.StartOff}, flicker {lamp.Flicker}, message '{lamp.Message}'");

@@ -3,8 +3,8 @@ using System;
 namespace UnityMapTools
 {
     /// <summary>
-    /// Marks a string that is set to the entity's property of this key, or of the member's name when no key is
-    /// given.
+    /// Marks a member that is set to the entity's property of this key, or of the member's name when no key is
+    /// given, converted to the member's type. A property the map leaves out leaves the member as it is.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class EntityPropertyAttribute : Attribute

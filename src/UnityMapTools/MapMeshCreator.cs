@@ -207,7 +207,7 @@ namespace UnityMapTools
                     {
                         Vector3 v = new Vector3(vert.X, vert.Z, vert.Y);
                         verts.Add(v * properties.UnitScaleFactor);
-                        uvs.Add(calculateTexCoords(face, v, material.mainTexture, properties));
+                        uvs.Add(calculateTexCoords(face, v, material == null ? null : material.mainTexture, properties));
                     }
 
                     for (int i = vertOffset; i < vertOffset + face.Vertices.Count - 2; i++)
@@ -237,7 +237,7 @@ namespace UnityMapTools
 
         private Vector2 calculateTexCoords(Surface surf, Vector3 vert, Texture tex, MapMeshCreatorProperties properties)
         {
-            if (tex.width <= 0 || tex.height <= 0) return Vector2.zero;
+            if (tex == null || tex.width <= 0 || tex.height <= 0) return Vector2.zero;
             float uScale = tex.width * surf.XScale;
             float uShift = surf.XShift / tex.width;
             float vScale = tex.height * surf.YScale;

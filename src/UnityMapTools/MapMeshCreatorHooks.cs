@@ -14,7 +14,7 @@ namespace UnityMapTools
         public virtual GameObject CreateEntity(string entityName)
         {
             GameObject entityPrefab = Resources.Load<GameObject>($"entities/{entityName}");
-            return Instantiate(entityPrefab);
+            return entityPrefab == null ? null : Instantiate(entityPrefab);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Sledge.Formats.Map.Objects;
@@ -111,6 +112,11 @@ namespace UnityMapTools
         protected Material loadMaterialFromAssetBundle(string textureName)
         {
             string[] split = textureName.Split(new char[] {'/'}, 2);
+            if (split.Length < 2)
+            {
+                Debug.LogError($"Unable to load material: texture name '{textureName}' has no asset bundle path");
+                return null;
+            }
             string assetBundlePath = split[0];
             string materialName = split[1];
             string realPath = Path.Combine(MaterialAssetBundlePath, assetBundlePath);
@@ -228,16 +234,24 @@ namespace UnityMapTools
             {
                 var attr = prop.GetAttribute<EntityPropertyAttribute>();
                 string key = String.IsNullOrEmpty(attr.Key) ? prop.Name : attr.Key;
-                prop.SetValue(entity, properties[key]);
+                if (properties.TryGetValue(key, out string value))
+                    prop.SetValue(entity, convertPropertyValue(value, prop.PropertyType));
             }
             
             foreach (FieldInfo field in propertyFields)
             {
                 var attr = field.GetAttribute<EntityPropertyAttribute>();
                 string key = String.IsNullOrEmpty(attr.Key) ? field.Name : attr.Key;
-                field.SetValue(entity, properties[key]);
+                if (properties.TryGetValue(key, out string value))
+                    field.SetValue(entity, convertPropertyValue(value, field.FieldType));
             }
         }
+
+        // map values are strings: convert each to the member's type, where a bool may also be written as 0 or 1
+        protected static object convertPropertyValue(string value, Type type) =>
+            type == typeof(bool) && int.TryParse(value, out int number)
+                ? number != 0
+                : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 
         protected AssetBundle loadAssetBundle(string pathToBundle)
         {
