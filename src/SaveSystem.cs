@@ -54,7 +54,7 @@ public class SaveGameData
 
         var result = new Dictionary<DreamArea, DreamDiaryCollectableData>();
         // Adds one entry per enum value. Names that share a value also share an entry.
-        foreach (var area in ((DreamArea[]) Enum.GetValues(typeof(DreamArea))).Cast<DreamArea>())
+        foreach (var area in Enum.GetValues(typeof(DreamArea)).Cast<DreamArea>())
             result[area] = new DreamDiaryCollectableData();
 
         return result;
