@@ -1,6 +1,3 @@
-using System.Numerics;
-using Sledge.Formats.Map.Formats;
-using Sledge.Formats.Map.Objects;
 using UnityEngine;
 
 namespace UnityMapTools
