@@ -3,7 +3,7 @@ using System;
 namespace UnityMapTools
 {
     /// <summary>
-    /// One member a bit of an entity's spawnflags.
+    /// One member per bit of an entity's spawnflags.
     /// </summary>
     [Flags]
     public enum Spawnflag
